@@ -1,0 +1,25 @@
+using System.CodeDom.Compiler;
+using System.ComponentModel.Design;
+using System.Diagnostics;
+using System.Diagnostics.CodeAnalysis;
+using System.Runtime.CompilerServices;
+using Microsoft.VisualBasic;
+using Microsoft.VisualBasic.CompilerServices;
+
+namespace Waze.My
+{
+	[StandardModule]
+	[HideModuleName]
+	[DebuggerNonUserCode]
+	internal sealed class MySettingsProperty
+	{
+		[HelpKeyword("My.Settings")]
+		internal static MySettings Settings
+		{
+			get
+			{
+				return MySettings.Default;
+			}
+		}
+	}
+}
