@@ -650,10 +650,10 @@ namespace Waze
             {
                 waveStream.Volume = volume;
                 // Both the stream and the player are disposed when the block ends, right after
-                // Play returns. That happens while playback may still be running in the
-                // background.
+                // Play returns, so Load reads the clip first and playback runs from that copy.
                 using (System.Media.SoundPlayer soundPlayer = new System.Media.SoundPlayer(waveStream))
                 {
+                    soundPlayer.Load();
                     soundPlayer.Play();
                     // Clears "lastsign" right after any clip starts, so a sign read from shared
                     // state is acted on at most once until it is written again.
