@@ -160,7 +160,7 @@ namespace Waze.Tests
             AwayFromSecond59();
             Assert.StartsWith("StartDrive", Say(Drive + " vehicle=40:damaged"));
             Assert.Null(Say(Drive + " vehicle=40:damaged+byplayer"));
-            Assert.False(World.GetNearbyVehicles(Game.Player.Character, 100).Any(v => v.LeftIndicatorLightOn));
+            Assert.DoesNotContain(World.GetNearbyVehicles(Game.Player.Character, 100), v => v.LeftIndicatorLightOn);
             Assert.Equal("ApproachAccident", Say(Drive + " vehicle=40:damaged"));
             Assert.Null(Say(Drive + " vehicle=40:damaged"));
             GPS.liveReport = 0;
