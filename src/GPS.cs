@@ -66,8 +66,7 @@ namespace Waze
                     // Looks at vehicles within 100 units of the player's character. The result is
                     // stored in the static field so other code can read the last scan.
                     Traffic = World.GetNearbyVehicles(Game.Player.Character, 100);
-                    Vehicle[] traffic = Traffic;
-                    foreach (Vehicle vehicle in traffic)
+                    foreach (Vehicle vehicle in Traffic)
                     {
                         // Live reports are held back until the start-of-trip clip has played, so
                         // they never talk over it.
@@ -130,8 +129,7 @@ namespace Waze
                     // Warnings re-arm by wall-clock time, not game time. The reset only happens on
                     // a tick that lands inside second 59, so a long Wait running through that
                     // second can skip the reset until the next minute.
-                    int second = DateAndTime.Now.Second;
-                    if (second == 59)
+                    if (DateAndTime.Now.Second == 59)
                     {
                         accident = Conversions.ToString(-1);
                         trafficJam = Conversions.ToString(-1);
