@@ -4,7 +4,6 @@ using Microsoft.VisualBasic.CompilerServices;
 using System;
 using System.Linq;
 using System.Windows.Forms;
-using static GTA.World;
 
 namespace Waze
 {
@@ -151,7 +150,7 @@ namespace Waze
                 {
                     // The destination distance is only refreshed while a waypoint is active.
                     // Otherwise the value from an earlier tick is kept.
-                    VehicleFunctions.disToDest = GTA.World.GetDistance(Game.Player.Character.Position, GTA.World.GetWaypointPosition());
+                    VehicleFunctions.disToDest = World.GetDistance(Game.Player.Character.Position, World.GetWaypointPosition());
                 }
                 if (!VehicleFunctions.intro)
                 {
